@@ -59,6 +59,7 @@ public class BusSelection : MonoBehaviour
 	{
 		// Vehicle 1 is always marked owned, so there is always something to play.
 		vehcileNumber = 1;
+		GameManager.Instance.CurrentPlayer = activeObjectIdx;
 		PlayerPrefs.SetInt("Vehicle1", 1);
 		
 		SetLock();

@@ -17,6 +17,7 @@ public class MainMenu: MonoBehaviour {
 	/// </summary>
 	void Start () {
 		Application.targetFrameRate = 60;
+		GooglePlayGames.PlayGamesPlatform.Activate();
 
 		Time.timeScale = 1;
         AudioListener.pause = false;
@@ -66,6 +67,7 @@ public class MainMenu: MonoBehaviour {
 
 	public void RestorePurchases()
 	{
+		PurchaseController.Instance.RestoreProduct();
 	}
 
     public void OnShowLeaderBoard()
