@@ -111,6 +111,13 @@ public static class Host
 
     static T Make<T>(string name, bool active = true, GameObject parent = null) where T : Component => Make(name, active, parent).AddComponent<T>();
 
+    static Camera MainCamera()
+    {
+        GameObject camera = Make("Main Camera");
+        camera.tag = "MainCamera";
+        return camera.AddComponent<Camera>();
+    }
+
     static void MainMenuScene()
     {
         Make<PurchaseController>("PurchaseController").PurchaseId = ProductIds;
@@ -152,10 +159,7 @@ public static class Host
         picker.leftButton = Make("LeftButton");
         picker.RightButton = Make("RightButton");
         picker.cameraOffset = new Vector3(0, 3, 0);
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        camera.transform.position = new Vector3(0, 10, -30);
+        MainCamera().transform.position = new Vector3(0, 10, -30);
     }
 
     static void GameplayScene()
@@ -167,10 +171,7 @@ public static class Host
         manager.PlayerMain.AddComponent<Collider>();
         manager.PlayerMain.AddComponent<PlaneController>();
         manager.playerPlanes = Enumerable.Range(1, 3).Select(i => Make("Plane" + i, false, manager.PlayerMain)).ToArray();
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        manager.cameraController = camera.AddComponent<CameraControllerNew>();
+        manager.cameraController = MainCamera().gameObject.AddComponent<CameraControllerNew>();
         manager.miniMap = Make<bl_MiniMap>("MiniMap");
 
         // Levels 1 and 3 are timed, 30 s and 90 s; level 2 is not.
