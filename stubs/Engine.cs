@@ -126,12 +126,12 @@ namespace Stubs
             {
                 foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    if (!m.awoken && !g.destroyed && g.activeInHierarchy)
+                    if (!m.awoken && g.activeInHierarchy)
                     {
                         m.awoken = true;
                         Send(m, "Awake");
                     }
-                    bool on = m.awoken && !g.destroyed && g.activeInHierarchy && m.enabled;
+                    bool on = m.awoken && g.activeInHierarchy && m.enabled;
                     if (on != m.live)
                     {
                         m.live = on;
