@@ -26,14 +26,16 @@ public class GameOverTrap : MonoBehaviour
             else if (this.gameObject.CompareTag("Complete"))
             {
 
-                // Objectives is zeroed before OnLevelCheck so the check reads the cleared value.
+                // A level already won is not won again. Objectives is zeroed before OnLevelCheck
+                // so the check reads the cleared value.
+                if (FindObjectOfType<LevelManager>().Objectives <= 0) return;
                 FindObjectOfType<LevelManager>().Objectives = 0;
                 FindObjectOfType<LevelManager>().OnLevelCheck();
             }
             else
             {
-                // Skips the level check if the game is already lost.
-                if (GameManager.Instance.GameStatus != "Loose")
+                // Skips the level check if the game is already lost or won.
+                if (GameManager.Instance.GameStatus != "Loose" && FindObjectOfType<LevelManager>().Objectives > 0)
                 {
 
                     GameManager.Instance.GameStatus = "Loose";
@@ -56,8 +58,8 @@ public class GameOverTrap : MonoBehaviour
             GameObject.Find("BlastSFX").GetComponent<AudioSource>().Play();
 
             // The "Loose" check makes OnLevelCheck run once per loss, even when a trigger and a
-            // collision both hit the player.
-            if (GameManager.Instance.GameStatus != "Loose")
+            // collision both hit the player; a won level is not lost afterwards.
+            if (GameManager.Instance.GameStatus != "Loose" && FindObjectOfType<LevelManager>().Objectives > 0)
             {
 
                 GameManager.Instance.GameStatus = "Loose";

@@ -69,7 +69,7 @@ public class LevelSelect : MonoBehaviour {
     {
         // The one-second delay runs on scaled time, so it stalls if timeScale is 0.
         yield return new WaitForSeconds(1);
-        Application.LoadLevel("BusSelection");
+        async = Application.LoadLevelAsync("BusSelection");
     }
 
     public void BackBtn()

@@ -96,7 +96,7 @@ namespace Stubs
             return operation;
         }
 
-        internal static void Load(string name) => Load(scenes.First(s => s.Value.name == name).Key);
+        internal static AsyncOperation Load(string name) => Load(scenes.First(s => s.Value.name == name).Key);
 
         static void LoadNext()
         {

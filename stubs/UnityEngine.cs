@@ -125,6 +125,7 @@ namespace UnityEngine
         public static void LoadLevel(int index) => Engine.Load(index);
         public static void LoadLevel(string name) => Engine.Load(name);
         public static AsyncOperation LoadLevelAsync(int index) => Engine.Load(index);
+        public static AsyncOperation LoadLevelAsync(string name) => Engine.Load(name);
     }
 
     public class AsyncOperation

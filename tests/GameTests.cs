@@ -163,7 +163,7 @@ public class GameTests
     public void ClearingALevelPaysCoinsAndUnlocksOnlyTheNextOne()
     {
         LevelManager manager = Play(1);
-        Do("touch Finish", "wait 2");
+        Do("touch Finish", "crash Obstacle", "touch Finish", "wait 2");
         int coins = Preferences.Instance.Coins;
         Assert.InRange(coins, 200, 499);
         Assert.Equal($"YOU HAVE EARNED {coins} COINS", manager.coins.text);
