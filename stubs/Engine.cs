@@ -214,7 +214,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Engine.Active.SelectMany(g => g.components).OfType<T>().ToArray();
 
         /// <summary>
         /// The copy comes out active, as from a prefab asset, with its name, tag and place.
@@ -266,7 +266,7 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        public static GameObject Find(string name) => Engine.Active.FirstOrDefault(g => g.name == name);
 
         public void SendMessage(string methodName, object value)
         {
