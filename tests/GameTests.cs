@@ -21,7 +21,6 @@ public class GameTests
     public GameTests()
     {
         Engine.Reset();
-        GameManager.Instance.CurrentPlayer = 0;
         GameManager.Instance.SessionStatus = 0;
         PlayGamesPlatform.Instance.localUser.authenticated = false;
         Console.SetOut(log);
