@@ -51,8 +51,8 @@ public class GameOverTrap : MonoBehaviour
             // Effects spawn only when both prefabs are assigned.
             if (blast != null && fire != null)
             {
-                GameObject _blast = (GameObject)Instantiate(blast, col.contacts[0].point, Quaternion.identity);
-                GameObject _fire = (GameObject)Instantiate(fire, col.contacts[0].point, Quaternion.identity);
+                Instantiate(blast, col.contacts[0].point, Quaternion.identity);
+                Instantiate(fire, col.contacts[0].point, Quaternion.identity);
             }
             // Requires a scene object named "BlastSFX" with an AudioSource.
             GameObject.Find("BlastSFX").GetComponent<AudioSource>().Play();
