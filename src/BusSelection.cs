@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
-/// Vehicle picker. activeObjectIdx is 0-based and vehcileNumber is the same choice plus 1.
+/// Vehicle picker. activeObjectIdx is 0-based and vehicleNumber is the same choice plus 1.
 /// </summary>
 public class BusSelection : MonoBehaviour
 {
@@ -27,7 +27,7 @@ public class BusSelection : MonoBehaviour
 	/// <summary>
 	/// Static, so LevelManager can read the choice in the next scene.
 	/// </summary>
-	public static int vehcileNumber = 0;
+	public static int vehicleNumber = 0;
 	public int activeObjectIdx = 0;
 	public Vector3 cameraOffset;
 
@@ -58,7 +58,7 @@ public class BusSelection : MonoBehaviour
 	void OnEnable()
 	{
 		// Vehicle 1 is always marked owned, so there is always something to play.
-		vehcileNumber = 1;
+		vehicleNumber = 1;
 		GameManager.Instance.CurrentPlayer = activeObjectIdx;
 		PlayerPrefs.SetInt("Vehicle1", 1);
 		
@@ -79,16 +79,16 @@ public class BusSelection : MonoBehaviour
 	{
 		// Ownership is saved as "Vehicle"+n, e.g. "Vehicle3", where 1 means owned. A missing key
 		// reads as 0, which means locked.
-		if (PlayerPrefs.GetInt("Vehicle" + vehcileNumber) == 1)
+		if (PlayerPrefs.GetInt("Vehicle" + vehicleNumber) == 1)
 		{
 			lockImage.SetActive(false);
 			playBtn.SetActive(true);
 			buyButton.SetActive(false);
 			price.text = "Owned";
 		}
-		else if (PlayerPrefs.GetInt("Vehicle" + vehcileNumber) == 0)
+		else if (PlayerPrefs.GetInt("Vehicle" + vehicleNumber) == 0)
 		{
-			price.text = string.Empty + prices[vehcileNumber - 1].ToString();
+			price.text = string.Empty + prices[vehicleNumber - 1].ToString();
 			lockImage.SetActive(true);
 			buyButton.SetActive(true);
 			playBtn.SetActive(false);
@@ -100,7 +100,7 @@ public class BusSelection : MonoBehaviour
 		{
 			specs[i].SetActive(false);
 		}
-		specs[vehcileNumber - 1].SetActive(true);
+		specs[vehicleNumber - 1].SetActive(true);
 	}
 
     public void BackButton()
@@ -115,11 +115,11 @@ public class BusSelection : MonoBehaviour
 	/// </summary>
 	public void BuyButton()
 	{
-		if (Preferences.Instance.Coins >= prices[vehcileNumber - 1]&& PlayerPrefs.GetInt("Vehicle" + vehcileNumber)==0)
+		if (Preferences.Instance.Coins >= prices[vehicleNumber - 1]&& PlayerPrefs.GetInt("Vehicle" + vehicleNumber)==0)
 		{
 			buyButton.SetActive(false);
-			Preferences.Instance.Coins -= prices[vehcileNumber - 1];
-			PlayerPrefs.SetInt("Vehicle" + vehcileNumber, 1);
+			Preferences.Instance.Coins -= prices[vehicleNumber - 1];
+			PlayerPrefs.SetInt("Vehicle" + vehicleNumber, 1);
 			SetLock();
 		}
 		else 
@@ -131,7 +131,7 @@ public class BusSelection : MonoBehaviour
 
 	public void SelectVehicle()
 	{
-		if (PlayerPrefs.GetInt("Vehicle" + vehcileNumber) == 1)
+		if (PlayerPrefs.GetInt("Vehicle" + vehicleNumber) == 1)
 		{
             loadingScreen.SetActive(true);
 			ConsoliAds.Instance.HideBanner();
@@ -152,12 +152,12 @@ public class BusSelection : MonoBehaviour
 	public void LeftFun()
 	{
         activeObjectIdx--;
-		// Wraps around: with 3 buses, moving left from 0 gives 2 and vehcileNumber 3.
+		// Wraps around: with 3 buses, moving left from 0 gives 2 and vehicleNumber 3.
 		if (activeObjectIdx == -1)
 			activeObjectIdx = buses.Length - 1;
 
 			print(activeObjectIdx);
-		vehcileNumber = activeObjectIdx + 1;
+		vehicleNumber = activeObjectIdx + 1;
 		SetLock();
 		SetSpecsAndGUn();
 		// LevelManager.Awake uses this as the index into playerPlanes.
@@ -172,7 +172,7 @@ public class BusSelection : MonoBehaviour
 			activeObjectIdx = 0;
 		print(activeObjectIdx);
 
-		vehcileNumber = activeObjectIdx + 1;
+		vehicleNumber = activeObjectIdx + 1;
 		SetLock();
 		SetSpecsAndGUn();
 		GameManager.Instance.CurrentPlayer = activeObjectIdx;

@@ -104,8 +104,8 @@ public class LevelManager : MonoBehaviour {
 
         if(usingBusSelection)
         {
-            // vehcileNumber is 1-based, so vehicle 1 turns on child 0 of PlayerMain.
-            PlayerMain.transform.GetChild(BusSelection.vehcileNumber-1).gameObject.SetActive(true);
+            // vehicleNumber is 1-based, so vehicle 1 turns on child 0 of PlayerMain.
+            PlayerMain.transform.GetChild(BusSelection.vehicleNumber-1).gameObject.SetActive(true);
             PlayerMain.transform.position = Levels[Current - 1].SpawnPoint.position;
             PlayerMain.transform.rotation = Levels[Current - 1].SpawnPoint.rotation;
         }

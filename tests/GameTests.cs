@@ -102,7 +102,7 @@ public class GameTests
     {
         Do("MainMenu.PlayBtn", "LevelSelect.PlayLevel 1", "wait 1", "BusSelection.LeftFun");
         BusSelection picker = Find<BusSelection>();
-        Assert.Equal(3, BusSelection.vehcileNumber);
+        Assert.Equal(3, BusSelection.vehicleNumber);
         Assert.Equal("800", picker.price.text);
         Assert.True(Shown("LockImage") && Shown("Specs3") && !Shown("Specs1") && !Shown("PlayButton"));
         Do("BusSelection.SelectVehicle");
