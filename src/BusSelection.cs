@@ -95,7 +95,7 @@ public class BusSelection : MonoBehaviour
 		}
 	}
 
-	void SetSpecsAndGUn(){
+	void SetSpecs(){
 		for (int i = 0; i < buses.Length; i++)
 		{
 			specs[i].SetActive(false);
@@ -159,7 +159,7 @@ public class BusSelection : MonoBehaviour
 			print(activeObjectIdx);
 		vehicleNumber = activeObjectIdx + 1;
 		SetLock();
-		SetSpecsAndGUn();
+		SetSpecs();
 		// LevelManager.Awake uses this as the index into playerPlanes.
 		GameManager.Instance.CurrentPlayer = activeObjectIdx;
 		print("CurrentPlayer: "+GameManager.Instance.CurrentPlayer);
@@ -174,7 +174,7 @@ public class BusSelection : MonoBehaviour
 
 		vehicleNumber = activeObjectIdx + 1;
 		SetLock();
-		SetSpecsAndGUn();
+		SetSpecs();
 		GameManager.Instance.CurrentPlayer = activeObjectIdx;
 		print("CurrentPlayer: "+GameManager.Instance.CurrentPlayer);
 	}
